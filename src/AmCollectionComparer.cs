@@ -26,11 +26,11 @@ namespace AM.Data.Comparer
             var destinationCollection = AmEnvironmentHelper.GetCollection(destinationEnvironment, itemId);
 
             // Property and list comparison runs only when the base helper reports
-            // ChangeType.Equal; for any other change type the item is returned with just the
+            // ChangeType.Modified; for any other change type the item is returned with just the
             // header details.
             ItemChangeDetails item = NewItemChangeDetails(itemId, ItemType.Collection, environmentId, sourceCollection, destinationCollection);
 
-            if (item.ChangeType == ChangeType.Equal)
+            if (item.ChangeType == ChangeType.Modified)
             {
                 // The null-conditional reads let a missing collection on either side pass null
                 // values instead of throwing.

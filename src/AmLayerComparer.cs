@@ -24,10 +24,10 @@ namespace AM.Data.Comparer
             var destinationLayer = AmEnvironmentHelper.GetLayer(destinationEnvironment, itemId);
 
             // Only the name and the ordered package list are compared for a layer, and only when
-            // the base helper reports Equal.
+            // the base helper reports Modified.
             ItemChangeDetails item = NewItemChangeDetails(itemId, ItemType.Layer, environmentId, sourceLayer, destinationLayer);
 
-            if (item.ChangeType == ChangeType.Equal)
+            if (item.ChangeType == ChangeType.Modified)
             {
                 CompareProperty("Name", sourceLayer?.Name, destinationLayer?.Name, item);
                 // Both lists are sorted by OrderNumber, so a change in order shows up as a

@@ -43,11 +43,14 @@ namespace AM.Data.Comparer
                 case ItemType.Plugin:
                     break;
 
+                case ItemType.Package:
+                    return new AmPackageComparer();
+
                 case ItemType.Layer:
-                    break;
+                    return new AmLayerComparer();
 
                 case ItemType.Collection:
-                    break;
+                    return new AmCollectionComparer();
             }
 
             throw new NotSupportedException();

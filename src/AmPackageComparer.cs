@@ -43,10 +43,10 @@ namespace AM.Data.Comparer
         /// per plugin.
         /// </summary>
         private List<MainItemGroupModel> CompareActionSets(
-            BraviDor.Data.Environment sourceEnvironment,
-            BraviDor.Data.Environment destinationEnvironment,
-            BraviDor.Data.Package sourcePackage,
-            BraviDor.Data.Package destinationPackage)
+            AutomationMachine.Data.Environment sourceEnvironment,
+            AutomationMachine.Data.Environment destinationEnvironment,
+            AutomationMachine.Data.Package sourcePackage,
+            AutomationMachine.Data.Package destinationPackage)
         {
             var result = new List<MainItemGroupModel>();
 
@@ -131,8 +131,8 @@ namespace AM.Data.Comparer
         /// </summary>
         private void GetPluginActionSetChanges(
             List<ItemGroupModel> actionSetChanges,
-            BraviDor.Data.Package sourcePackage,
-            BraviDor.Data.Package destinationPackage,
+            AutomationMachine.Data.Package sourcePackage,
+            AutomationMachine.Data.Package destinationPackage,
             List<ActionSetChangeItem> sourceActionSets,
             List<ActionSetChangeItem> destinationActionSets)
         {
@@ -364,7 +364,7 @@ namespace AM.Data.Comparer
         /// Actions come out ordered by OrderNumber, and variable values are turned into strings. A
         /// null value stays null.
         /// </summary>
-        private List<ActionChangeItem> GetActions(BraviDor.Data.ActionSet a)
+        private List<ActionChangeItem> GetActions(AutomationMachine.Data.ActionSet a)
         {
             return a.ActionItems.OrderBy(ai => ai.OrderNumber)
                 .Select(ai => new ActionChangeItem
@@ -390,10 +390,10 @@ namespace AM.Data.Comparer
         /// least one variable change remains.
         /// </summary>
         private List<MainItemGroupModel> CompareVariables(
-            BraviDor.Data.Environment sourceEnvironment,
-            BraviDor.Data.Environment destinationEnvironment,
-            BraviDor.Data.Package sourcePackage,
-            BraviDor.Data.Package destinationPackage)
+            AutomationMachine.Data.Environment sourceEnvironment,
+            AutomationMachine.Data.Environment destinationEnvironment,
+            AutomationMachine.Data.Package sourcePackage,
+            AutomationMachine.Data.Package destinationPackage)
         {
             var result = new List<MainItemGroupModel>();
 
@@ -439,7 +439,7 @@ namespace AM.Data.Comparer
         /// Every package variable is flagged IsGlobal = true, private ones included, so IsGlobal
         /// always compares equal between two matched variables.
         /// </summary>
-        private PackageVariableItem GetPackageVariableItem(BraviDor.Data.Variable variable)
+        private PackageVariableItem GetPackageVariableItem(AutomationMachine.Data.Variable variable)
         {
             return new PackageVariableItem
             {
