@@ -157,14 +157,14 @@ namespace AM.Data.Comparer
                     CompareValues("FilterExpression", sourceActionSet.FilterExpression, destinationActionSet.FilterExpression, actionSetModel.Values);
 
                     // When the parent changes, the row is labelled with the action set's own name,
-                    // and both values are looked up by this action set's Id, not by ParentId.
+                    // and each value is the name of that side's parent, looked up by its ParentId.
                     if (sourceActionSet.ParentId != destinationActionSet.ParentId)
                     {
                         actionSetModel.Values.Add(new ItemChangeValueModel
                         {
                             Name = sourceActionSet.Name,
-                            SourceValue = sourcePackage.ActionSets.FirstOrDefault(a => a.Id == sourceActionSet.Id)?.Name,
-                            DestinationValue = destinationPackage.ActionSets.FirstOrDefault(a => a.Id == sourceActionSet.Id)?.Name,
+                            SourceValue = sourcePackage.ActionSets.FirstOrDefault(a => a.Id == sourceActionSet.ParentId)?.Name,
+                            DestinationValue = destinationPackage.ActionSets.FirstOrDefault(a => a.Id == destinationActionSet.ParentId)?.Name,
                         });
                     }
                     actionSetChanges.Add(actionSetModel);
