@@ -33,10 +33,10 @@ namespace AM.Data.Comparer
                 // Both lists are sorted by OrderNumber, so a change in order shows up as a
                 // difference even when the same packages are present. A missing layer passes null
                 // for that side.
-                OrderedListChange sorderedListChange = CompareLists("Packages",
+                OrderedListChange orderedListChange = CompareLists("Packages",
                                                                             sourceLayer?.Packages.Select(lp => new OrderedListChangeItem() {Id = lp.Package.Id,Name = lp.Package.Name,OrderNumber = lp.OrderNumber}).OrderBy(i => i.OrderNumber).ToList(),
                                                                             destinationLayer?.Packages.Select(lp => new OrderedListChangeItem() {Id = lp.Package.Id,Name = lp.Package.Name,OrderNumber = lp.OrderNumber}).OrderBy(i => i.OrderNumber).ToList());
-                item.OrderedListChanges.Add(sorderedListChange);
+                item.OrderedListChanges.Add(orderedListChange);
             }
 
             return item;
